@@ -1,0 +1,58 @@
+using System;
+
+namespace JalviLor.Utils;
+
+// Třída s podporou offset - např při deserializaci, posunout o předchozí čas
+internal class EvStopwatch : System.Diagnostics.Stopwatch
+{
+    public TimeSpan Offset { get; private set; }
+
+    public EvStopwatch(TimeSpan startOffset)
+    {
+        this.Offset = startOffset;
+    }
+
+    public EvStopwatch()
+    {
+        this.Offset = new TimeSpan(0);
+    }
+
+    /// <summary>
+    /// Gets the total elapsed time measured by the current instance, in milliseconds.
+    /// </summary>
+    public new long ElapsedMilliseconds
+    {
+        get
+        {
+            return base.ElapsedMilliseconds + (long)this.Offset.TotalMilliseconds;
+        }
+    }
+
+    /// <summary>
+    ///  Gets the total elapsed time measured by the current instance, in timer ticks.
+    /// </summary>
+    public new long ElapsedTicks
+    {
+        get
+        {
+            return base.ElapsedTicks + this.Offset.Ticks;
+        }
+    }
+
+    /// <summary>
+    /// Gets the total elapsed time measured by the current instance
+    /// </summary>
+    public new TimeSpan Elapsed
+    {
+        get
+        {
+            var t = this.Offset.Add(base.Elapsed);
+            return t;
+        }
+    }
+
+    public void SetOffset(TimeSpan offset)
+    {
+        this.Offset = offset;
+    }
+}
