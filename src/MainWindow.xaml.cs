@@ -21,7 +21,6 @@ using JalviLor.Models;
 using JalviLor.Models.ClickOnce;
 using JalviLor.Properties;
 using JalviLor.Utils;
-using JalviLor.Utils.Serilogs;
 using JalviLor.Windows;
 using JalviLor.Windows.Dialogs;
 using JalviLor.Windows.WorkStatement;
@@ -1411,7 +1410,7 @@ namespace JalviLor
         {
             if (args[1].StartsWith("jallevex:"))
             {
-                var param = args[1].Substring(7).Split(';');
+                var param = args[1].Substring("jallevex:".Length).Split(';');
                 if (param.Count() > 0)
                 {
                     switch (param[0])

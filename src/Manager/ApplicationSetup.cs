@@ -2,11 +2,54 @@ using Microsoft.Win32;
 using Serilog;
 using System;
 using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Lifetime;
 using System.Security.Permissions;
+using System.Threading;
 
 namespace JalviLor.Manager
 {
+    /// <summary>
+    /// One instance per user. The first instance publishes an InstanceProxy over IPC remoting and
+    /// waits on a named event; a later instance passes its command line through the proxy, sets
+    /// the event and is told to exit.
+    /// </summary>
+    public static class ApplicationSetup
+    {
+        /// <summary>
+        /// Kept for the life of the process, so the named event stays open.
+        /// </summary>
+        private static EventWaitHandle instanceEvent;
+
+        /// <summary>
+        /// True for the first instance, whose callback then runs for every later one.
+        /// </summary>
+        public static bool InitializeAsFirstInstance(string uniqueName, EventHandler<InstanceCallbackEventArgs> callback)
+        {
+            string[] commandLineArgs = Environment.GetCommandLineArgs();
+            instanceEvent = new EventWaitHandle(false, EventResetMode.AutoReset, uniqueName, out bool isFirstInstance);
+            if (isFirstInstance)
+            {
+                ChannelServices.RegisterChannel(new IpcServerChannel(uniqueName), false);
+                RemotingConfiguration.RegisterWellKnownServiceType(typeof(InstanceProxy), nameof(InstanceProxy), WellKnownObjectMode.Singleton);
+                new InstanceProxy().SetCommandLineArgs(true, commandLineArgs);
+
+                ThreadPool.RegisterWaitForSingleObject(instanceEvent, (state, timedOut) =>
+                {
+                    callback(state, new InstanceCallbackEventArgs(InstanceProxy.IsFirstInstance, InstanceProxy.CommandLineArgs));
+                }, null, Timeout.Infinite, false);
+                return true;
+            }
+
+            ChannelServices.RegisterChannel(new IpcClientChannel(), false);
+            var proxy = (InstanceProxy)Activator.GetObject(typeof(InstanceProxy), $"ipc://{uniqueName}/{nameof(InstanceProxy)}");
+            proxy.SetCommandLineArgs(false, commandLineArgs);
+            instanceEvent.Set();
+            return false;
+        }
+    }
+
     /// <summary>
     /// Carries arguments from a new instance to the first one. Because of MarshalByRefObject, calls
     /// run in the process that created the object. The properties are static, so values set through

@@ -7,7 +7,7 @@ namespace JalviLor.Models
     public class ResultMessage<T>
     {
         /// <summary>
-        /// Leaves Success false and both Data and ErrorMessage null.
+        /// Leaves IsSuccess false and both Data and Message null.
         /// </summary>
         public ResultMessage()
         { }
@@ -18,7 +18,7 @@ namespace JalviLor.Models
         public ResultMessage(bool success)
         {
             // Data is left at its default until set by the caller.
-            Success = success;
+            IsSuccess = success;
         }
         /// <summary>
         /// Constructor
@@ -28,13 +28,35 @@ namespace JalviLor.Models
         public ResultMessage(bool success, string errorMessage)
         {
             // By convention success is false whenever an error message is given.
-            Success = success;
-            ErrorMessage = errorMessage;
+            IsSuccess = success;
+            Message = errorMessage;
+        }
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="success">Result success</param>
+        /// <param name="data">Data of the result</param>
+        public ResultMessage(bool success, T data)
+        {
+            IsSuccess = success;
+            Data = data;
+        }
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="success">Result success</param>
+        /// <param name="errorMessage">Error message if the request fails</param>
+        /// <param name="data">Data of the result</param>
+        public ResultMessage(bool success, string errorMessage, T data)
+        {
+            IsSuccess = success;
+            Message = errorMessage;
+            Data = data;
         }
         /// <summary>
         /// Success
         /// </summary>
-        public bool Success { get; set; }
+        public bool IsSuccess { get; set; }
         /// <summary>
         /// Data as generic
         /// </summary>
@@ -42,6 +64,6 @@ namespace JalviLor.Models
         /// <summary>
         /// Error message
         /// </summary>
-        public string ErrorMessage { get; set; }
+        public string Message { get; set; }
     }
 }
