@@ -19,9 +19,13 @@ namespace JalviLor.Windows.Dialogs
             InitializeComponent();
             // Close window with Ctrl+W, Command+W
             CommandBindings.Add(new CommandBinding(Microsoft.Windows.Shell.SystemCommands.CloseWindowCommand, delegate { Close(); }));
+            Owner = owner;
 
-            // An empty setting is skipped because it cannot be decoded; the text fields are not
-            // prefilled here.
+            // The fields show what is stored, so saving keeps what the user does not change. An
+            // empty password setting is skipped because it cannot be decoded.
+            tbACUsername.Text = Settings.Default.ACUsername;
+            tbACSerialCommercial.Text = Settings.Default.ACSerialCommercial;
+            tbACQualified.Text = Settings.Default.ACSerialQualified;
             if (!string.IsNullOrEmpty(Settings.Default.ACPassword))
             {
                 var decodedpassword = Convert.FromBase64String(Settings.Default.ACPassword);
