@@ -1,7 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using JalviLor.DownloadUpload;
+using JalviLor.Localization;
 using JalviLor.Utils;
+using JalviLor.Windows.Dialogs;
+using Serilog;
 
 namespace JalviLor.Models
 {
@@ -96,13 +101,171 @@ namespace JalviLor.Models
             Ticket.Filename = Path.GetFileName(filepath);
         }
 
-        public Task TryUploadIfNotUploaded(MainWindow mainWindow)
+        /// <summary>
+        /// Sends the file as a new revision when its content changed since the last upload.
+        /// </summary>
+        public async Task TryUploadIfNotUploaded(MainWindow mainWindow)
         {
-            return Task.CompletedTask;
+            // Negative ids are conversion copies, which their conversion uploads.
+            if (Ticket.IdDokument <= 0 || Status == DocumentItemStatus.Downloading || Status == DocumentItemStatus.Converting
+                || Status == DocumentItemStatus.Uploading || !File.Exists(Filepath))
+            {
+                return;
+            }
+
+            string hash = Hasher.GetMD5Hash(Filepath);
+            // Content that failed before waits for a new change or the retry bar.
+            if (hash == Ticket.Hash || hash == Ticket.HashError)
+            {
+                return;
+            }
+
+            Status = DocumentItemStatus.Uploading;
+            await UploadAsync(mainWindow, hash, Ticket.Revision, true);
+        }
+
+        /// <summary>
+        /// A null revision overwrites the server's without the revision check.
+        /// </summary>
+        private async Task UploadAsync(MainWindow mainWindow, string hash, int? revision, bool canLogin)
+        {
+            Log.Information("{Type} - Upload. IdDokument={IdDokument}, Rev={Revision}, Endpoint={Endpoint}", nameof(DocumentItem), Ticket.IdDokument, revision, Ticket.Endpoint);
+            var result = await DocumentUploader.UploadDocumentAsync(Ticket.Endpoint, Ticket.Token, Filepath, revision);
+            if (result.IsSuccess)
+            {
+                Ticket.Revision = result.Data.Info.RevizeAktualni;
+                Ticket.SysRowId = result.Data.Info.SysRowId;
+                SetClosed(hash);
+                Status = DocumentItemStatus.Uploaded;
+                DocumentSaved?.Invoke(Ticket);
+                mainWindow.RefreshTrayIcon();
+                return;
+            }
+
+            Log.Warning("{Type} - Upload failed. Result={Result}, Error={Error}, IdDokument={IdDokument}, Endpoint={Endpoint}", nameof(DocumentItem), result.Message, result.Data.ErrorResult, Ticket.IdDokument, Ticket.Endpoint);
+            switch (result.Data.ErrorResult)
+            {
+                case UploadErrorResults.Conflict:
+                    DialogConflictStates state = mainWindow.OpenDialogConflict(LocalizationLocal.GetString("DO_RevisionConflict"), LocalizationLocal.GetString("DO_RevisionHigherExists"));
+                    if (state == DialogConflictStates.Overwrite)
+                    {
+                        await UploadAsync(mainWindow, hash, null, canLogin);
+                    }
+                    else if (state == DialogConflictStates.Cancel)
+                    {
+                        SetError(mainWindow, hash, LocalizationLocal.GetString("DO_RevisionConflict"));
+                    }
+                    else
+                    {
+                        if (state == DialogConflictStates.CreateCopy)
+                        {
+                            File.Copy(Filepath, Path.Combine(Path.GetDirectoryName(Filepath),
+                                $"{Path.GetFileNameWithoutExtension(Filepath)} ({DateTime.Now:yyyy-MM-dd HH-mm-ss}){Path.GetExtension(Filepath)}"));
+                        }
+                        await DownloadNewerAsync(mainWindow, hash);
+                    }
+                    break;
+                case UploadErrorResults.Forbidden:
+                    // The token expired: a new one is asked for by signing in, and used once.
+                    string token = canLogin ? mainWindow.OpenDialogLogin(Filename, Ticket.Endpoint, Ticket.IdDokument) : null;
+                    if (token == DialogLogin.STATUS_DOCUMENT_NOTFOUND)
+                    {
+                        SetError(mainWindow, hash, LocalizationLocal.GetString("DocumentNotFound"));
+                    }
+                    else if (token == null)
+                    {
+                        SetError(mainWindow, hash, LocalizationLocal.GetString("DO_TokenExpired"));
+                    }
+                    else
+                    {
+                        Ticket.Token = token;
+                        Ticket.Save(TicketFilepath);
+                        await UploadAsync(mainWindow, hash, revision, false);
+                    }
+                    break;
+                default:
+                    SetError(mainWindow, hash, result.Message);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The server's revision replaces the local file, and the ticket follows it.
+        /// </summary>
+        private async Task DownloadNewerAsync(MainWindow mainWindow, string hash)
+        {
+            var info = await DocumentDownloader.DocumentInfo(Ticket.Endpoint, Ticket.Token);
+            if (!info.IsSuccess)
+            {
+                SetError(mainWindow, hash, info.Message);
+                return;
+            }
+
+            var download = await DocumentDownloader.DownloadDocument(Ticket.Endpoint, Ticket.IdDokument, Ticket.Token);
+            if (!download.IsSuccess)
+            {
+                SetError(mainWindow, hash, download.Message);
+                return;
+            }
+
+            // A server file name of its own: the item moves to it before the old files go, so
+            // the watcher does not take their deletion for the document's.
+            if (download.Data != Filepath)
+            {
+                string oldFilepath = Filepath;
+                string oldTicketFilepath = TicketFilepath;
+                ChangeFilepath(download.Data);
+                File.Delete(oldFilepath);
+                File.Delete(oldTicketFilepath);
+            }
+
+            Ticket.Revision = info.Data.RevizeAktualni;
+            Ticket.SysRowId = info.Data.SysRowId;
+            SetClosed(Hasher.GetMD5Hash(Filepath));
+            Status = DocumentItemStatus.Default;
+            mainWindow.RefreshTrayIcon();
+        }
+
+        /// <summary>
+        /// Nothing is left to send: the ticket takes the content's hash, drops any error and is
+        /// saved.
+        /// </summary>
+        private void SetClosed(string hash)
+        {
+            Ticket.Hash = hash;
+            Ticket.HashError = null;
+            Ticket.ErrorMessage = null;
+            Ticket.Status = FileTicketStatus.Closed;
+            Ticket.Save(TicketFilepath);
+        }
+
+        /// <summary>
+        /// The content of this hash failed: the tray icon turns red and the retry bar shows.
+        /// </summary>
+        private void SetError(MainWindow mainWindow, string hash, string message)
+        {
+            Status = DocumentItemStatus.Error;
+            Ticket.HashError = hash;
+            Ticket.ErrorMessage = message;
+            Ticket.Save(TicketFilepath);
+            mainWindow.RefreshTrayIcon();
         }
 
         public Task ProcessActionAsync(MainWindow mainWindow, SynchronizerArgumentAction action, string metadata)
         {
+            if (action == SynchronizerArgumentAction.Download)
+            {
+                // The shell opens the document in its default program.
+                try
+                {
+                    Process.Start(Filepath);
+                }
+                catch (Exception ex)
+                {
+                    Log.Error(ex, "{Type} - Open failed. Filepath={Filepath}", nameof(DocumentItem), Filepath);
+                    mainWindow.OpenDialogInfo(LocalizationLocal.GetString("DO_Error"), ex.Message);
+                }
+            }
             return Task.CompletedTask;
         }
     }
