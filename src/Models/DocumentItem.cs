@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using CzechPOINTLib;
+using CzechPOINTLib.Models;
 using JalviLor.DownloadUpload;
 using JalviLor.Localization;
 using JalviLor.Utils;
@@ -251,7 +253,7 @@ namespace JalviLor.Models
             mainWindow.RefreshTrayIcon();
         }
 
-        public Task ProcessActionAsync(MainWindow mainWindow, SynchronizerArgumentAction action, string metadata)
+        public async Task ProcessActionAsync(MainWindow mainWindow, SynchronizerArgumentAction action, string metadata)
         {
             if (action == SynchronizerArgumentAction.Download)
             {
@@ -265,8 +267,66 @@ namespace JalviLor.Models
                     Log.Error(ex, "{Type} - Open failed. Filepath={Filepath}", nameof(DocumentItem), Filepath);
                     mainWindow.OpenDialogInfo(LocalizationLocal.GetString("DO_Error"), ex.Message);
                 }
+                return;
             }
-            return Task.CompletedTask;
+
+            ConversionType conversionType = action switch
+            {
+                SynchronizerArgumentAction.AuthorizedConversionLE => ConversionType.Legal2ElectronicNamed,
+                SynchronizerArgumentAction.AuthorizedConversionLEzMU => ConversionType.Legal2ElectronicUnnamed,
+                SynchronizerArgumentAction.AuthorizedConversionLEzMUWS => ConversionType.LegalCopy2Electronic,
+                SynchronizerArgumentAction.AuthorizedConversionEL => ConversionType.Electronic2LegalNamed,
+                SynchronizerArgumentAction.AuthorizedConversionELzMU => ConversionType.Electronic2LegalUnnamed,
+                _ => throw new ArgumentOutOfRangeException(nameof(action))
+            };
+
+            DialogAuthConversionResult data = mainWindow.OpenDialogAuthConversion(conversionType, Filename);
+            if (data == null)
+            {
+                DocumentConversionCanceled?.Invoke(Ticket);
+                return;
+            }
+
+            // The conversion works on this copy of the document, not on the cached original.
+            Status = DocumentItemStatus.Converting;
+            Ticket.Status = FileTicketStatus.Converting;
+            DialogProgress progress = mainWindow.OpenDialogProgress(LocalizationLocal.GetString("DO_AuthorizedConversionRunning"));
+            string conversionNumber = null;
+            string message = null;
+            try
+            {
+                conversionNumber = AuthorizedConversion.Convert(conversionType, data, Filepath);
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+            }
+            finally
+            {
+                mainWindow.CloseDialog(progress);
+            }
+
+            var log = await LogClient.LogAuthorizedConversionAsync(Ticket.Endpoint, Ticket.Token, conversionType.ToString(), message == null ? "success" : "fail",
+                data.Username, data.OznaceniVstupu, data.DatumSepsani, conversionNumber, message);
+            Log.Information("{Type} - Conversion. Result={Result}, Number={Number}, Log={Log}, IdDokument={IdDokument}", nameof(DocumentItem), message, conversionNumber, log.IsSuccess ? log.Data.ToString() : log.Message, Ticket.IdDokument);
+            if (message != null)
+            {
+                SetError(mainWindow, null, message);
+                mainWindow.OpenDialogInfo(LocalizationLocal.GetString("AuthorizedConversionFailed"), message);
+                return;
+            }
+
+            // The result is a new document of the case the metadata names.
+            var upload = await DocumentUploader.UploadDocumentByActionAsync(action, metadata, Ticket.Endpoint, Ticket.Token, Filepath);
+            if (!upload.IsSuccess)
+            {
+                SetError(mainWindow, null, upload.Message);
+                return;
+            }
+
+            SetClosed(Hasher.GetMD5Hash(Filepath));
+            Status = DocumentItemStatus.Uploaded;
+            DocumentConversionCompleted?.Invoke(Ticket);
         }
     }
 }
