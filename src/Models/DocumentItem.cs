@@ -116,9 +116,15 @@ namespace JalviLor.Models
             }
 
             string hash = Hasher.GetMD5Hash(Filepath);
-            // Content that failed before waits for a new change or the retry bar.
-            if (hash == Ticket.Hash || hash == Ticket.HashError)
+            if (hash == Ticket.Hash)
             {
+                return;
+            }
+            // Content that failed before waits for a new change or the retry bar, which also shows
+            // for an error kept in the ticket from an earlier run.
+            if (hash == Ticket.HashError)
+            {
+                mainWindow.RefreshTrayIcon();
                 return;
             }
 
@@ -242,7 +248,8 @@ namespace JalviLor.Models
         }
 
         /// <summary>
-        /// The content of this hash failed: the tray icon turns red and the retry bar shows.
+        /// The content of this hash failed. For a server document RefreshTrayIcon then turns the
+        /// icon red and shows the retry bar.
         /// </summary>
         private void SetError(MainWindow mainWindow, string hash, string message)
         {
