@@ -64,10 +64,10 @@ namespace JalviLor.Manager
                 keyIcon.SetValue("", Path.Combine(Path.GetDirectoryName(exePath), "resources", "jallevex.ico").ToLower());
 
                 var keyCommand = keyProtocol.CreateSubKey(@"shell\open\command");
-                // Quoting "%1" makes a link containing spaces arrive as one argument.
-                // CheckRegister compares this whole string exactly, for example c:\bin\jalvilor.exe
-                // "%1", so any format change here must be mirrored there.
-                keyCommand.SetValue("", exePath + " \"%1\"");
+                // Quoting the exe path and "%1" makes a path or a link containing spaces arrive as
+                // one argument each. CheckRegister compares this whole string exactly, for example
+                // "c:\bin\jalvilor.exe" "%1", so any format change here must be mirrored there.
+                keyCommand.SetValue("", "\"" + exePath + "\" \"%1\"");
                 Serilog.Log.Information($"RegisterManager - UpdateRegister: OK. command = {keyCommand.GetValue("")}");
 
                 //Remove registry when uninstall
@@ -179,7 +179,7 @@ namespace JalviLor.Manager
                 var keyCommand = keyProtocol.OpenSubKey("shell").OpenSubKey("open").OpenSubKey("command");
                 keyValue = keyCommand.GetValue("");
                 // Must equal exactly what UpdateRegister writes.
-                if (keyValue == null || !((string)keyValue).Equals(exePath + " \"%1\""))
+                if (keyValue == null || !((string)keyValue).Equals("\"" + exePath + "\" \"%1\""))
                 {
                     Serilog.Log.Warning("RegisterManager - CheckRegister: command is invalid");
                     return RegisterStatus.NotOk;
