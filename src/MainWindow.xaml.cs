@@ -740,6 +740,7 @@ namespace JalviLor
             {
                 Directory.CreateDirectory(pathDir);
             }
+            Watcher.Path = pathDir;
 
             Items.Clear();
             InitListView();
