@@ -39,8 +39,10 @@ namespace JalviLor
 
             var mainWindow = new JalviLor.MainWindow();
             MainWindow = mainWindow;
+            // The link waits for the cached list, which the window's own Loaded handler fills.
+            string[] args = Environment.GetCommandLineArgs();
+            mainWindow.Loaded += (_, __) => mainWindow.AppendArgs(args);
             mainWindow.Show();
-            mainWindow.AppendArgs(Environment.GetCommandLineArgs());
         }
 
         /// <summary>
