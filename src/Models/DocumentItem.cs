@@ -129,7 +129,15 @@ namespace JalviLor.Models
             }
 
             Status = DocumentItemStatus.Uploading;
-            await UploadAsync(mainWindow, hash, Ticket.Revision, true);
+            try
+            {
+                await UploadAsync(mainWindow, hash, Ticket.Revision, true);
+            }
+            catch (Exception ex)
+            {
+                Log.Error(ex, "{Type} - Upload failed. IdDokument={IdDokument}", nameof(DocumentItem), Ticket.IdDokument);
+                SetError(mainWindow, hash, ex.Message);
+            }
         }
 
         /// <summary>
@@ -327,7 +335,10 @@ namespace JalviLor.Models
             var upload = await DocumentUploader.UploadDocumentByActionAsync(action, metadata, Ticket.Endpoint, Ticket.Token, Filepath);
             if (!upload.IsSuccess)
             {
-                SetError(mainWindow, null, upload.Message);
+                string error = upload.Data.ErrorResult == UploadErrorResults.Forbidden ? LocalizationLocal.GetString("DO_TokenExpired")
+                    : upload.Data.ErrorResult == UploadErrorResults.Conflict ? LocalizationLocal.GetString("DO_RevisionConflict") : upload.Message;
+                SetError(mainWindow, null, error);
+                mainWindow.OpenDialogInfo(LocalizationLocal.GetString("DO_Error"), error);
                 return;
             }
 
