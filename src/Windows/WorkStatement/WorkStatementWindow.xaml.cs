@@ -83,7 +83,7 @@ namespace JalviLor.Windows.WorkStatement
             }
 
             Employee = login.Data;
-            tbProfile.Text = $"{LocalizationLocal.GetString("DO_Profile")}: {Employee.Jmeno} {Employee.Prijmeni}";
+            tbProfile.Text = $"{LocalizationLocal.GetString("DO_Profile")}: {Employee.EvxUser}";
 
             var rewardTypes = await Client.GetDruhyOdmenAsync();
             if (!rewardTypes.IsSuccess)
