@@ -49,9 +49,10 @@ namespace JalviLor.DownloadUpload
                         // created before the name check.
                         var path = Path.Combine(FilePathManager.GetJalviLorDirectory(), jallevexEndpointName, id.ToString());
                         Directory.CreateDirectory(path);
-                        // GetFileName strips any directory part the server sends in the file name,
+                        // The name is the extended filename*, else the plain filename without its
+                        // quotes. GetFileName strips any directory part the server sends in it,
                         // keeping only the last segment.
-                        var fileName = Path.GetFileName(fileResponse.Content.Headers.ContentDisposition.FileNameStar);
+                        var fileName = Path.GetFileName(fileResponse.Content.Headers.ContentDisposition.FileNameStar ?? fileResponse.Content.Headers.ContentDisposition.FileName?.Trim('"'));
                         var filepath = Path.Combine(path, fileName);
                         // A trailing separator is forced so that a sibling folder such as "12a"
                         // cannot pass a prefix check meant for "12".

@@ -233,14 +233,12 @@ namespace JalviLor.DownloadUpload
             catch (TaskCanceledException e)
             {
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
-                // The message is concatenated without escaping, so quotes in it produce invalid
-                // JSON.
-                response.Content = new StringContent("{\"message\":\"" + e.Message + "\"}");
+                response.Content = new StringContent(JsonConvert.SerializeObject(new { message = e.Message }));
             }
             catch (Exception e)
             {
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
-                response.Content = new StringContent("{\"message\":\"" + e.Message + "\"}");
+                response.Content = new StringContent(JsonConvert.SerializeObject(new { message = e.Message }));
             }
             finally
             {
@@ -277,7 +275,7 @@ namespace JalviLor.DownloadUpload
                     innerExc = " " + e.InnerException.Message;
 
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
-                response.Content = new StringContent("{\"message\":\"" + e.Message + innerExc + "\"}");
+                response.Content = new StringContent(JsonConvert.SerializeObject(new { message = e.Message + innerExc }));
             }
             return response;
         }
@@ -304,12 +302,12 @@ namespace JalviLor.DownloadUpload
             catch (TaskCanceledException e)
             {
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
-                response.Content = new StringContent("{\"message\":\"" + e.Message + "\"}");
+                response.Content = new StringContent(JsonConvert.SerializeObject(new { message = e.Message }));
             }
             catch (Exception e)
             {
                 response.StatusCode = HttpStatusCode.ExpectationFailed;
-                response.Content = new StringContent("{\"message\":\"" + e.Message + "\"}");
+                response.Content = new StringContent(JsonConvert.SerializeObject(new { message = e.Message }));
             }
             return response;
         }
@@ -365,9 +363,9 @@ namespace JalviLor.DownloadUpload
             string orgrev = !originalRevision.HasValue ? "null" : originalRevision.Value.ToString();
             string idpripad = !idCase.HasValue ? "null" : idCase.Value.ToString();
             string idvpripaddokument = !idVPripadDokumentParentSeq.HasValue ? "null" : idVPripadDokumentParentSeq.Value.ToString();
-            // The timeout can only be set before the client's first request, so the client must be
-            // new.
-            Client.Timeout = new TimeSpan(0, 10, 0);
+            // The timeout can only be set before a client's first request, so the upload takes a new
+            // client for the same address.
+            SetHttpClient(new RestHttpClient(Client.BaseAddress.AbsoluteUri) { Timeout = new TimeSpan(0, 10, 0) });
             return Client.PostAsync($"api/doc-opener/upload?token={token}&mode={mode}&orgRev={orgrev}&idPripad={idpripad}&idVPripadDokumentParentSeq={idvpripaddokument}", content);
         }
 
@@ -396,7 +394,7 @@ namespace JalviLor.DownloadUpload
         /// <param name="token">Openning token</param>
         public Task<HttpResponseMessage> DownloadDocumentAsync(string token)
         {
-            Client.Timeout = new TimeSpan(0, 10, 0);
+            SetHttpClient(new RestHttpClient(Client.BaseAddress.AbsoluteUri) { Timeout = new TimeSpan(0, 10, 0) });
             return Client.GetAsync($"api/doc-opener/download?token={token}");
         }
 
@@ -456,9 +454,7 @@ namespace JalviLor.DownloadUpload
 
         public Task<HttpResponseMessage> GetZamestnanecAsync(int idZamestnanec, int idUser)
         {
-            // The filter parameter appears twice, and how the server combines the two depends on
-            // the server.
-            return Client.GetAsync($"emap/zamestnanciVw?$filter=idZamestnanec eq {idZamestnanec}&$filter=idUser eq {idUser}&$select=idZamestnanec,idUser,zaraditJako,aktivni,sazbaPraci,evxUser", withAuthorization: true);
+            return Client.GetAsync($"emap/zamestnanciVw?$filter=idZamestnanec eq {idZamestnanec} and idUser eq {idUser}&$select=idZamestnanec,idUser,zaraditJako,aktivni,sazbaPraci,evxUser", withAuthorization: true);
         }
         #endregion
     }

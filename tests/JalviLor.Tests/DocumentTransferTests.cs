@@ -25,7 +25,7 @@ namespace JalviLor.Tests
                 }
                 else if (request.Url.AbsolutePath == "/api/doc-opener/download" && request.QueryString["token"] == "tok")
                 {
-                    response.AddHeader("Content-Disposition", $"attachment; filename*=UTF-8''{fileName}");
+                    response.AddHeader("Content-Disposition", fileName == null ? "attachment; filename=\"Smlouva.docx\"" : $"attachment; filename*=UTF-8''{fileName}");
                     TestServer.Reply(response, 200, "document bytes");
                 }
                 else
@@ -51,6 +51,17 @@ namespace JalviLor.Tests
                 download = await DocumentDownloader.DownloadDocument(server.Endpoint, 42, "tok");
                 Assert.False(download.IsSuccess);
                 Assert.Contains("Invalid file name", download.Message);
+
+                // A server that sends only the plain filename parameter.
+                fileName = null;
+                download = await DocumentDownloader.DownloadDocument(server.Endpoint, 42, "tok");
+                Assert.True(download.IsSuccess, download.Message);
+                Assert.Equal(expected, download.Data);
+
+                // The same client downloads after an earlier request.
+                var client = new RestClient(server.Endpoint);
+                Assert.True((await client.DocumentInfoAsync("tok")).IsSuccessStatusCode);
+                Assert.True((await client.DownloadDocumentAsync("tok")).IsSuccessStatusCode);
             }
         }
 
@@ -89,6 +100,11 @@ namespace JalviLor.Tests
                 Assert.Equal("r2", result.Data.Info.SysRowId);
                 Assert.Contains("token=tok&mode=rev&orgRev=4&", query);
                 Assert.Contains("edited content", body);
+
+                // The same client uploads after an earlier request.
+                var client = new RestClient(server.Endpoint);
+                Assert.True((await client.DocumentInfoAsync("tok")).IsSuccessStatusCode);
+                Assert.True((await client.UploadDocumentAsync(file, "tok", 4)).IsSuccessStatusCode);
             }
         }
 
