@@ -35,7 +35,7 @@ internal class EvStopwatch : System.Diagnostics.Stopwatch
     {
         get
         {
-            return base.ElapsedTicks + this.Offset.Ticks;
+            return base.ElapsedTicks + (long)(this.Offset.TotalSeconds * Frequency);
         }
     }
 

@@ -141,6 +141,6 @@ internal class HumanTimeHelper
     {
         TimeSpan totalTimeSpan = TimeSpan.FromHours(totalHours);
 
-        return $"{totalTimeSpan.Hours}h {totalTimeSpan.Minutes}m";
+        return $"{(int)totalTimeSpan.TotalHours}h {totalTimeSpan.Minutes}m";
     }
 }

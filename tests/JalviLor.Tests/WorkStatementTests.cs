@@ -23,6 +23,7 @@ namespace JalviLor.Tests
             Assert.False(HumanTimeHelper.TransformFromText("abc").Item1);
             Assert.Equal((true, 0d), HumanTimeHelper.TransformFromText(""));
             Assert.Equal("1h 30m", HumanTimeHelper.TransformToText(1.5));
+            Assert.Equal("30h 0m", HumanTimeHelper.TransformToText(30));
         }
 
         [Fact]
