@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Serialization;
 using JalviLor.DownloadUpload;
 using JalviLor.Models.EMap;
 using JalviLor.Models.WorkStatement.Results;
@@ -43,6 +45,26 @@ namespace JalviLor.Tests
             Assert.Equal("Case is closed", (await Process(HttpStatusCode.BadRequest, "{\"message\":\"Case is closed\"}")).Message);
             Assert.Equal("Bad input", (await Process(HttpStatusCode.BadRequest, "{\"$body\":\"Bad input\"}")).Message);
             Assert.Equal("Gateway down", (await Process(HttpStatusCode.BadGateway, "Gateway down")).Message);
+        }
+
+        [Fact]
+        public void CaseAndEventReadTheirXmlNames()
+        {
+            var pripad = (Pripady)new XmlSerializer(typeof(Pripady)).Deserialize(new StringReader(
+                "<Pripady IdPripad=\"5\"><sys_zadal>7</sys_zadal><sys_zadano>2026-01-02T00:00:00</sys_zadano>"
+                + "<sys_rowid>0102030405060708090a0b0c0d0e0f10</sys_rowid><poleGUID2>0102030405060708090a0b0c0d0e0f10</poleGUID2>"
+                + "<je_omezeny_pristup>true</je_omezeny_pristup><id_nastaveni_zakaznik>3</id_nastaveni_zakaznik></Pripady>"));
+            Guid rowId = new Guid("0102030405060708090a0b0c0d0e0f10");
+            Assert.Equal((5, 7, new DateTime(2026, 1, 2), rowId, (Guid?)rowId, true, 3),
+                (pripad.IdPripad, pripad.SysZadal, pripad.SysZadano, pripad.SysRowId, pripad.PoleGUID2, pripad.JeOmezenyPristup, pripad.IdNastaveniZakaznik));
+
+            var serializer = new XmlSerializer(typeof(Udalosti));
+            var writer = new StringWriter();
+            serializer.Serialize(writer, new Udalosti { IdUdalost = 8, SysZadal = 2, SysRowId = rowId, PoleBit1 = true, SysSourceIdComp = "a-1", PoleGuid1 = rowId });
+            var udalost = (Udalosti)serializer.Deserialize(new StringReader(writer.ToString()));
+            Assert.Contains(" IdUdalost=\"8\"", writer.ToString());
+            Assert.Contains("<sys_zadal>2</sys_zadal>", writer.ToString());
+            Assert.Equal((8, 2, rowId, true, "a-1", (Guid?)rowId), (udalost.IdUdalost, udalost.SysZadal, udalost.SysRowId, udalost.PoleBit1, udalost.SysSourceIdComp, udalost.PoleGuid1));
         }
 
         [Fact]

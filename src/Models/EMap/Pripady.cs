@@ -12,10 +12,9 @@ public class Pripady
 	{
 		 
 		/// <summary>
-		/// The IdPripad attribute sits on a private field. XmlSerializer maps only public fields
-		/// and properties.
+		/// The IdPripad attribute sits on the public property, as XmlSerializer maps only public
+		/// fields and properties.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute(AttributeName = @"IdPripad")]
 		private int _IdPripad;
 		/// <summary>
 		/// Marked ignored so that this flag is never written out as an element of its own.
@@ -27,6 +26,7 @@ public class Pripady
 		/// Every assignment sets the flag, even writing 0. The flag therefore records "assigned at
 		/// least once", not "non-zero". It is a public field, so a caller can clear it again.
 		/// </summary>
+		[System.Xml.Serialization.XmlAttributeAttribute(AttributeName = @"IdPripad")]
 		public int IdPripad {get => _IdPripad; set { _IdPripad = value; _ShouldSerializeIdPripad = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"produkt")]
@@ -183,17 +183,16 @@ public class Pripady
 		public System.Nullable<int> Pseudonymizoval {get; set; }
 		
 		/// <summary>
-		/// Declared as a nullable Guid but mapped with DataType hexBinary. Keep the declared type
-		/// and the DataType together whenever either one changes.
+		/// A nullable Guid. hexBinary holds only byte[], so the Guid is written in its text form, and
+		/// 32 hex digits without dashes read too.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID1", DataType = @"hexBinary")]
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID1")]
 		public System.Nullable<System.Guid> PoleGUID1 {get; set; }
 		
 		/// <summary>
 		/// DefaultValue only describes a default. It never initializes the field, so a new instance
 		/// holds 0 here until the property is set.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadal")]
 		[System.ComponentModel.DefaultValueAttribute(0)]
 		private int _SysZadal;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -203,18 +202,19 @@ public class Pripady
 		/// Same pattern as IdPripad. Assigning the default 0 still raises the flag, so "set to 0"
 		/// and "never set" can be told apart.
 		/// </summary>
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadal")]
 		public int SysZadal {get => _SysZadal; set { _SysZadal = value; _ShouldSerializeSysZadal = true; } }
 		
 		/// <summary>
 		/// The default text is DateTime.MinValue. An unassigned SysZadano equals that value, which
 		/// is why the flag is needed to tell "never set" from "set to MinValue".
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadano")]
 		[System.ComponentModel.DefaultValueAttribute(typeof(System.DateTime), "0001-01-01T00:00:00")]
 		private System.DateTime _SysZadano;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeSysZadano;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadano")]
 		public System.DateTime SysZadano {get => _SysZadano; set { _SysZadano = value; _ShouldSerializeSysZadano = true; } }
 		
 		/// <summary>
@@ -231,7 +231,6 @@ public class Pripady
 		/// The default is the all-zero Guid, which is also the value of a freshly constructed
 		/// field.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_rowid", DataType = @"hexBinary")]
 		[System.ComponentModel.DefaultValueAttribute(typeof(System.Guid), "00000000000000000000000000000000")]
 		private System.Guid _SysRowId;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -241,6 +240,7 @@ public class Pripady
 		/// Set the flag together with the value. Code that writes _SysRowId directly bypasses the
 		/// flag.
 		/// </summary>
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_rowid")]
 		public System.Guid SysRowId {get => _SysRowId; set { _SysRowId = value; _ShouldSerializeSysRowId = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_batch_id")]
@@ -259,10 +259,10 @@ public class Pripady
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"CastkaSazbyPraci")]
 		public System.Nullable<decimal> CastkaSazbyPraci {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID2", DataType = @"hexBinary")]
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID2")]
 		public System.Nullable<System.Guid> PoleGUID2 {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID3", DataType = @"hexBinary")]
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleGUID3")]
 		public System.Nullable<System.Guid> PoleGUID3 {get; set; }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"CastkaSazbyPraci2")]
@@ -275,12 +275,12 @@ public class Pripady
 		/// Flags default to false. A new instance already holds false, so only the companion flag
 		/// shows whether the value was assigned explicitly.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_omezeny_pristup")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeOmezenyPristup;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeOmezenyPristup;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_omezeny_pristup")]
 		public bool JeOmezenyPristup {get => _JeOmezenyPristup; set { _JeOmezenyPristup = value; _ShouldSerializeJeOmezenyPristup = true; } }
 		
 		/// <summary>
@@ -298,34 +298,34 @@ public class Pripady
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_source_id")]
 		public string SysSourceId {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_uctovat_na_klienta")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeUctovatNaKlienta;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeUctovatNaKlienta;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_uctovat_na_klienta")]
 		public bool JeUctovatNaKlienta {get => _JeUctovatNaKlienta; set { _JeUctovatNaKlienta = value; _ShouldSerializeJeUctovatNaKlienta = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"datum_reportu")]
 		public System.Nullable<System.DateTime> DatumReportu {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_aktivni_mesicni_pausal")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeAktivniMesicniPausal;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeAktivniMesicniPausal;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_aktivni_mesicni_pausal")]
 		public bool JeAktivniMesicniPausal {get => _JeAktivniMesicniPausal; set { _JeAktivniMesicniPausal = value; _ShouldSerializeJeAktivniMesicniPausal = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"mesicni_pausal_poznamka")]
 		public string MesicniPausalPoznamka {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_vystavit_fakturu_mesicni_pausal")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeVystavitFakturuMesicniPausal;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeVystavitFakturuMesicniPausal;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_vystavit_fakturu_mesicni_pausal")]
 		public bool JeVystavitFakturuMesicniPausal {get => _JeVystavitFakturuMesicniPausal; set { _JeVystavitFakturuMesicniPausal = value; _ShouldSerializeJeVystavitFakturuMesicniPausal = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_source_id_comp")]
@@ -346,40 +346,40 @@ public class Pripady
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sazba_za_ukon")]
 		public System.Nullable<decimal> SazbaZaUkon {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_sazba_za_ukon_rucne")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeSazbaZaUkonRucne;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeSazbaZaUkonRucne;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_sazba_za_ukon_rucne")]
 		public bool JeSazbaZaUkonRucne {get => _JeSazbaZaUkonRucne; set { _JeSazbaZaUkonRucne = value; _ShouldSerializeJeSazbaZaUkonRucne = true; } }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_povodnova_sleva")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JePovodnovaSleva;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJePovodnovaSleva;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_povodnova_sleva")]
 		public bool JePovodnovaSleva {get => _JePovodnovaSleva; set { _JePovodnovaSleva = value; _ShouldSerializeJePovodnovaSleva = true; } }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_zastoupeni_vice_osob")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeZastoupeniViceOsob;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeZastoupeniViceOsob;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_zastoupeni_vice_osob")]
 		public bool JeZastoupeniViceOsob {get => _JeZastoupeniViceOsob; set { _JeZastoupeniViceOsob = value; _ShouldSerializeJeZastoupeniViceOsob = true; } }
 		
 		/// <summary>
 		/// The element name and the property name are spelled differently. The XML contract follows
 		/// ElementName, so rename the property freely but not the string.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_ustaveni_max_5000")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeUstanoveniMax5000;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeUstanoveniMax5000;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"je_ustaveni_max_5000")]
 		public bool JeUstanoveniMax5000 {get => _JeUstanoveniMax5000; set { _JeUstanoveniMax5000 = value; _ShouldSerializeJeUstanoveniMax5000 = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKIdSubjektDodavatel")]
@@ -392,12 +392,12 @@ public class Pripady
 		/// The declared default is 1, but the field starts at 0 in a new instance. Assign
 		/// IdNastaveniZakaznik explicitly when 1 is intended.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"id_nastaveni_zakaznik")]
 		[System.ComponentModel.DefaultValueAttribute(1)]
 		private int _IdNastaveniZakaznik;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeIdNastaveniZakaznik;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"id_nastaveni_zakaznik")]
 		public int IdNastaveniZakaznik {get => _IdNastaveniZakaznik; set { _IdNastaveniZakaznik = value; _ShouldSerializeIdNastaveniZakaznik = true; } }
 		
 		/// <summary>

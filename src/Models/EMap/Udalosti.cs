@@ -13,10 +13,9 @@ public class Udalosti
 	{
 		 
 		/// <summary>
-		/// The attribute mapping sits on the private field, and XmlSerializer maps only public
+		/// The attribute mapping sits on the public property, as XmlSerializer maps only public
 		/// members.
 		/// </summary>
-		[System.Xml.Serialization.XmlAttributeAttribute(AttributeName = @"IdUdalost")]
 		private int _IdUdalost;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeIdUdalost;
@@ -24,6 +23,7 @@ public class Udalosti
 		/// <summary>
 		/// Assignment always raises the flag, including assigning 0.
 		/// </summary>
+		[System.Xml.Serialization.XmlAttributeAttribute(AttributeName = @"IdUdalost")]
 		public int IdUdalost {get => _IdUdalost; set { _IdUdalost = value; _ShouldSerializeIdUdalost = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"id_subjekt")]
@@ -221,28 +221,28 @@ public class Udalosti
 		/// As with other bool flags, a new instance holds false. The companion flag records an
 		/// explicit assignment.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit1")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _PoleBit1;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializePoleBit1;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit1")]
 		public bool PoleBit1 {get => _PoleBit1; set { _PoleBit1 = value; _ShouldSerializePoleBit1 = true; } }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit2")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _PoleBit2;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializePoleBit2;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit2")]
 		public bool PoleBit2 {get => _PoleBit2; set { _PoleBit2 = value; _ShouldSerializePoleBit2 = true; } }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit3")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _PoleBit3;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializePoleBit3;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"poleBit3")]
 		public bool PoleBit3 {get => _PoleBit3; set { _PoleBit3 = value; _ShouldSerializePoleBit3 = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"Tagy")]
@@ -255,7 +255,6 @@ public class Udalosti
 		/// The declared default is 1, yet the backing field of a new instance holds 0. Set AKPocet
 		/// explicitly before using it as a quantity.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKPocet")]
 		[System.ComponentModel.DefaultValueAttribute(typeof(decimal), "1")]
 		private decimal _AKPocet;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -264,6 +263,7 @@ public class Udalosti
 		/// <summary>
 		/// Decimal quantity, so fractional counts such as 0.5 hour units are exact.
 		/// </summary>
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKPocet")]
 		public decimal AKPocet {get => _AKPocet; set { _AKPocet = value; _ShouldSerializeAKPocet = true; } }
 		
 		/// <summary>
@@ -289,7 +289,6 @@ public class Udalosti
 		/// <summary>
 		/// The declared default is "Z", but a new instance holds null until assigned.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKSazbaDPHTyp")]
 		[System.ComponentModel.DefaultValueAttribute(@"Z")]
 		private string _AKSazbaDPHTyp;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -299,6 +298,7 @@ public class Udalosti
 		/// Assigning null also raises the flag, so an explicit null is distinguishable from never
 		/// set.
 		/// </summary>
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKSazbaDPHTyp")]
 		public string AKSazbaDPHTyp {get => _AKSazbaDPHTyp; set { _AKSazbaDPHTyp = value; _ShouldSerializeAKSazbaDPHTyp = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"AKVyuctovaniStav")]
@@ -313,12 +313,12 @@ public class Udalosti
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"Objednavatel")]
 		public string Objednavatel {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeKoncept")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeKoncept;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeKoncept;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeKoncept")]
 		public bool JeKoncept {get => _JeKoncept; set { _JeKoncept = value; _ShouldSerializeJeKoncept = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"StavDoruceniPosta")]
@@ -333,24 +333,24 @@ public class Udalosti
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"Vyridil")]
 		public System.Nullable<int> Vyridil {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadal")]
 		[System.ComponentModel.DefaultValueAttribute(0)]
 		private int _SysZadal;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeSysZadal;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadal")]
 		public int SysZadal {get => _SysZadal; set { _SysZadal = value; _ShouldSerializeSysZadal = true; } }
 		
 		/// <summary>
 		/// Same MinValue default as the case record, written with seven fractional digits. Both
 		/// texts parse to the same DateTime.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadano")]
 		[System.ComponentModel.DefaultValueAttribute(typeof(System.DateTime), "0001-01-01T00:00:00.0000000")]
 		private System.DateTime _SysZadano;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeSysZadano;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_zadano")]
 		public System.DateTime SysZadano {get => _SysZadano; set { _SysZadano = value; _ShouldSerializeSysZadano = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_upravil")]
@@ -363,12 +363,12 @@ public class Udalosti
 		/// The all-zero Guid default equals a freshly constructed field, so only the flag tells
 		/// whether it was assigned.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_rowid", DataType = @"hexBinary")]
 		[System.ComponentModel.DefaultValueAttribute(typeof(System.Guid), "00000000000000000000000000000000")]
 		private System.Guid _SysRowId;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeSysRowId;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_rowid")]
 		public System.Guid SysRowId {get => _SysRowId; set { _SysRowId = value; _ShouldSerializeSysRowId = true; } }
 		
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_batch_id")]
@@ -394,24 +394,23 @@ public class Udalosti
 		public string SysSourceId {get; set; }
 		
 		/// <summary>
-		/// Mapped as hexBinary on a nullable Guid. Keep the type and the DataType in step.
+		/// A nullable Guid in its text form, as hexBinary holds only byte[].
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"PoleGuid1", DataType = @"hexBinary")]
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"PoleGuid1")]
 		public System.Nullable<System.Guid> PoleGuid1 {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeVyrizovatPostuPrichozi")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeVyrizovatPostuPrichozi;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeVyrizovatPostuPrichozi;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeVyrizovatPostuPrichozi")]
 		public bool JeVyrizovatPostuPrichozi {get => _JeVyrizovatPostuPrichozi; set { _JeVyrizovatPostuPrichozi = value; _ShouldSerializeJeVyrizovatPostuPrichozi = true; } }
 		
 		/// <summary>
 		/// Unlike the case record, the backing member here is a private auto-property rather than a
 		/// field.
 		/// </summary>
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_source_id_comp")]
 		private string _SysSourceIdComp {get; set; }
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeSysSourceIdComp;
@@ -419,6 +418,7 @@ public class Udalosti
 		/// <summary>
 		/// The setter raises the flag for any value, including null or an empty string.
 		/// </summary>
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_source_id_comp")]
 		public string SysSourceIdComp {get => _SysSourceIdComp; set { _SysSourceIdComp = value; _ShouldSerializeSysSourceIdComp = true; } }
 
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"Cena")]
@@ -430,12 +430,12 @@ public class Udalosti
 		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"sys_upravil_txt")]
 		public string SysUpravilTxt {get; set; }
 		
-		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeNekompletni")]
 		[System.ComponentModel.DefaultValueAttribute(false)]
 		private bool _JeNekompletni;
 		[System.Xml.Serialization.XmlIgnoreAttribute()]
 		public bool _ShouldSerializeJeNekompletni;
 		
+		[System.Xml.Serialization.XmlElementAttribute(ElementName = @"JeNekompletni")]
 		public bool JeNekompletni {get => _JeNekompletni; set { _JeNekompletni = value; _ShouldSerializeJeNekompletni = true; } }
 		
 		/// <summary>
