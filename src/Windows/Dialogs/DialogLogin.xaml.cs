@@ -146,7 +146,8 @@ public partial class DialogLogin : Window
 
     protected override async void OnKeyDown(KeyEventArgs e)
     {
-        if (e.Key == Key.Enter)
+        // A disabled button means a login is still running, so Enter does not start a second one.
+        if (e.Key == Key.Enter && this.btnConfirm.IsEnabled)
         {
             await this.Login();
             e.Handled = true;
