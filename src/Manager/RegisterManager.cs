@@ -54,16 +54,16 @@ namespace JalviLor.Manager
 
                 // Written under HKCU so no admin rights are needed. The empty "URL Protocol" value
                 // is what makes Windows treat the key as a URL scheme.
-                var keyProtocol = Registry.CurrentUser.CreateSubKey($@"SOFTWARE\Classes\Jallevex");
+                using var keyProtocol = Registry.CurrentUser.CreateSubKey($@"SOFTWARE\Classes\Jallevex");
                 keyProtocol.SetValue("", "URL:jallevex");
                 keyProtocol.SetValue("URL Protocol", "");
 
                 string exePath = GetExePath();
-                var keyIcon = keyProtocol.CreateSubKey("DefaultIcon");
+                using var keyIcon = keyProtocol.CreateSubKey("DefaultIcon");
                 // The icon path is lower-cased; CheckRegister compares it case-insensitively.
                 keyIcon.SetValue("", Path.Combine(Path.GetDirectoryName(exePath), "resources", "jallevex.ico").ToLower());
 
-                var keyCommand = keyProtocol.CreateSubKey(@"shell\open\command");
+                using var keyCommand = keyProtocol.CreateSubKey(@"shell\open\command");
                 // Quoting the exe path and "%1" makes a path or a link containing spaces arrive as
                 // one argument each. CheckRegister compares this whole string exactly, for example
                 // "c:\bin\jalvilor.exe" "%1", so any format change here must be mirrored there.
@@ -74,14 +74,14 @@ namespace JalviLor.Manager
                 Serilog.Log.Information("RegisterManager - UpdateUninstallString: START");
                 // Opened read-only. Each subkey is reopened writable on its own, and a missing
                 // Uninstall key just skips this step.
-                var uninstallRegKey = Registry.CurrentUser.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
+                using var uninstallRegKey = Registry.CurrentUser.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 
                 if (uninstallRegKey != null)
                 {
                     var uninstallList = uninstallRegKey.GetSubKeyNames();
                     foreach (var item in uninstallList)
                     {
-                        var key = uninstallRegKey.OpenSubKey(item, true);
+                        using var key = uninstallRegKey.OpenSubKey(item, true);
                         // object.Equals tolerates a subkey that failed to open or has no
                         // DisplayName. Only the first entry named JalviLor is considered.
                         if (object.Equals(key?.GetValue("DisplayName"), "JalviLor"))
@@ -108,14 +108,14 @@ namespace JalviLor.Manager
 
                 Serilog.Log.Information("RegisterManager - Update Chrome: START");
                 // Chrome enable dialog for external protocol
-                var chromeRegKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Policies\Google\Chrome");
+                using var chromeRegKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Policies\Google\Chrome");
                 // The (int) cast expects a DWORD. The policy is written only when it is absent or
                 // not 1; value 1 lets Chrome offer the "always open" checkbox for external
                 // protocols.
                 if (chromeRegKey == null || (int)chromeRegKey.GetValue("ExternalProtocolDialogShowAlwaysOpenCheckbox", 0) != 1)
                 {
-                    chromeRegKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Policies\Google\Chrome");
-                    chromeRegKey.SetValue("ExternalProtocolDialogShowAlwaysOpenCheckbox", 1, RegistryValueKind.DWord);
+                    using var chromeWriteKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Policies\Google\Chrome");
+                    chromeWriteKey.SetValue("ExternalProtocolDialogShowAlwaysOpenCheckbox", 1, RegistryValueKind.DWord);
                 }
                 Serilog.Log.Information("RegisterManager - Update Chrome: OK");
             }
@@ -144,7 +144,7 @@ namespace JalviLor.Manager
             try
             {
                 Serilog.Log.Information("RegisterManager - CheckRegister: START.");
-                var keyProtocol = Registry.CurrentUser.OpenSubKey($@"Software\Classes\Jallevex");
+                using var keyProtocol = Registry.CurrentUser.OpenSubKey($@"Software\Classes\Jallevex");
                 if (keyProtocol == null)
                 {
                     Serilog.Log.Warning("RegisterManager - CheckRegister: 'HKEY_CURRENT_USER\\Software\\Classes\\Jallevex' not found");
@@ -167,7 +167,8 @@ namespace JalviLor.Manager
                 }
 
                 string exePath = GetExePath();
-                keyValue = keyProtocol.OpenSubKey("DefaultIcon").GetValue("");
+                using var keyIcon = keyProtocol.OpenSubKey("DefaultIcon");
+                keyValue = keyIcon?.GetValue("");
                 // The icon path is compared case-insensitively, but the command below is compared
                 // case-sensitively.
                 if (keyValue == null || !((string)keyValue).ToLower().Equals(Path.Combine(Path.GetDirectoryName(exePath), "resources", "jallevex.ico").ToLower()))
@@ -176,8 +177,8 @@ namespace JalviLor.Manager
                     return RegisterStatus.NotOk;
                 }
 
-                var keyCommand = keyProtocol.OpenSubKey("shell").OpenSubKey("open").OpenSubKey("command");
-                keyValue = keyCommand.GetValue("");
+                using var keyCommand = keyProtocol.OpenSubKey(@"shell\open\command");
+                keyValue = keyCommand?.GetValue("");
                 // Must equal exactly what UpdateRegister writes.
                 if (keyValue == null || !((string)keyValue).Equals("\"" + exePath + "\" \"%1\""))
                 {
@@ -188,7 +189,7 @@ namespace JalviLor.Manager
 
                 //Remove registry when uninstall
                 Serilog.Log.Information("RegisterManager - CheckUninstallString: START");
-                var uninstallRegKey = Registry.CurrentUser.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
+                using var uninstallRegKey = Registry.CurrentUser.OpenSubKey($@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 
                 // A missing Uninstall key or JalviLor entry passes the check. Only a JalviLor entry
                 // without the delete command gives NotOk.
@@ -197,7 +198,7 @@ namespace JalviLor.Manager
                     var uninstallList = uninstallRegKey.GetSubKeyNames();
                     foreach (var item in uninstallList)
                     {
-                        var key = uninstallRegKey.OpenSubKey(item, true);
+                        using var key = uninstallRegKey.OpenSubKey(item, true);
                         if (object.Equals(key?.GetValue("DisplayName"), "JalviLor"))
                         {
                             string uninstallString = key.GetValue("UninstallString").ToString();
@@ -215,7 +216,7 @@ namespace JalviLor.Manager
 
                 Serilog.Log.Information("RegisterManager - Check Chrome: START");
                 // Chrome enable dialog for external protocol
-                var chromeRegKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Policies\Google\Chrome");
+                using var chromeRegKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Policies\Google\Chrome");
                 // A missing Chrome policy key counts as NotOk, which prompts an update.
                 if (chromeRegKey == null)
                 {
