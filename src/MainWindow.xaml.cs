@@ -424,7 +424,8 @@ namespace JalviLor
                         }
                         else
                         {
-                            delete = true;
+                            // A conversion copy still in the list keeps its "{id}-AC" folder.
+                            delete = !Items.Any(x => x.Ticket.IdDokument < 0 && Path.GetDirectoryName(x.Filepath).Equals(docDir, StringComparison.OrdinalIgnoreCase));
                         }
 
                         if (delete)
@@ -1307,13 +1308,12 @@ namespace JalviLor
                                                 }
                                                 File.Move(item.Filepath, saveTo);
                                                 item.ChangeFilepath(saveTo);
+                                                item.Ticket.Save(item.TicketFilepath);
 
                                                 if (ticketFilepathOld != item.TicketFilepath)
                                                 {
                                                     File.Delete(ticketFilepathOld);
                                                 }
-
-                                                item.Ticket.Save(item.TicketFilepath);
                                             }
                                             catch
                                             {
@@ -1364,7 +1364,7 @@ namespace JalviLor
                             {
                                 if (Items.Any(x => 
                                         x.Ticket.IdDokument < 0 && 
-                                        Path.GetDirectoryName(x.Filepath).EndsWith(string.Format("{0}-AC", item.Ticket.IdDokument)) &&
+                                        Path.GetDirectoryName(x.Filepath).EndsWith(Path.DirectorySeparatorChar + string.Format("{0}-AC", item.Ticket.IdDokument)) &&
                                         x.Status != DocumentItemStatus.Error
                                     ))
                                 {
