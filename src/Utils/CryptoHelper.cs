@@ -87,7 +87,7 @@ public class CryptoHelper
             toCrypted[i + 5] = input[i];
         }
 
-        _ = ItoA(text.Length, ref toCrypted, 0);
+        _ = ItoA(input.Length, ref toCrypted, 0);
 
         if (isNull)
         {

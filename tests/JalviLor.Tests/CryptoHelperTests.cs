@@ -10,7 +10,7 @@ namespace JalviLor.Tests
         public void StoredPasswordDecryptsBackAsTyped()
         {
             // DialogAuthConversionSettings stores the password as Base64 of StringEncrypt.
-            foreach (string password in new[] { "s3cret pass", "", null })
+            foreach (string password in new[] { "s3cret pass", "heslo Řeřicha", "", null })
             {
                 string stored = Convert.ToBase64String(CryptoHelper.StringEncrypt(password));
 
