@@ -35,11 +35,11 @@ namespace JalviLor.Windows.Dialogs
         {
             // If no radio button is checked, the state stays Cancel even though DialogResult is
             // true.
-            if (rbConflict1.IsChecked == true)
+            if (rbOverwrite.IsChecked == true)
                 DialogConflictState = DialogConflictStates.Overwrite;
-            else if (rbConflict2.IsChecked == true)
+            else if (rbDownloadNewer.IsChecked == true)
                 DialogConflictState = DialogConflictStates.DownloadNewer;
-            else if (rbConflict3.IsChecked == true)
+            else if (rbCreateCopy.IsChecked == true)
                 DialogConflictState = DialogConflictStates.CreateCopy;
             // Callers must read DialogConflictState, since DialogResult is true for every choice.
             DialogResult = true;
