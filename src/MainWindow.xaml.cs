@@ -85,10 +85,10 @@ namespace JalviLor
             this.WindowState = WindowState.Normal;
 
             var desktopWorkingArea = SystemParameters.WorkArea;
-            // The window is placed in the bottom-right corner of the work area. The 400 by 350
-            // size matches the fixed size in the XAML.
-            this.Left = desktopWorkingArea.Right - 400;
-            this.Top = desktopWorkingArea.Bottom - 350;
+            // The window is placed in the bottom-right corner of the work area, by its fixed size
+            // from the XAML.
+            this.Left = desktopWorkingArea.Right - this.Width;
+            this.Top = desktopWorkingArea.Bottom - this.Height;
 
             Loaded += MainWindow_Loaded;
             Closed += OnClosed;
