@@ -44,7 +44,7 @@ namespace JalviLor.DownloadUpload
 
         public void SetLoginInfo(string accessToken, string refreshToken)
         {
-            RestHttpClient.AccessToken = accessToken;
+            AccessToken = accessToken;
             RefreshToken = refreshToken;
         }
 
@@ -53,7 +53,7 @@ namespace JalviLor.DownloadUpload
             // The system browser receives the sign-in redirect on the loopback port 7891, so that
             // port must be free.
             SystemBrowser browser = new SystemBrowser(loginWindow, 7891);
-            string redirectUri = string.Format($"http://127.0.0.1:{browser.Port}/");
+            string redirectUri = $"http://127.0.0.1:{browser.Port}/";
 
             var options = new OidcClientOptions
             {

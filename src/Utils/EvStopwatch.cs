@@ -46,8 +46,7 @@ internal class EvStopwatch : System.Diagnostics.Stopwatch
     {
         get
         {
-            var t = this.Offset.Add(base.Elapsed);
-            return t;
+            return this.Offset.Add(base.Elapsed);
         }
     }
 

@@ -49,7 +49,7 @@ namespace JalviLor.Windows
         private void cbLanguage_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             //set the language of application
-            Localization.Languages selectedLanguage = (Languages)cbLanguage.SelectedItem;
+            Languages selectedLanguage = (Languages)cbLanguage.SelectedItem;
             // SelectedItem is null when nothing matches the stored code, so the culture is left
             // unchanged.
             if (selectedLanguage != null)
@@ -85,7 +85,7 @@ namespace JalviLor.Windows
                     if (Owner != null)
                     {
                         if (Owner is MainWindow)
-                            ((Owner as MainWindow)).ReloadListView();
+                            (Owner as MainWindow).ReloadListView();
                     }
                 }
             }

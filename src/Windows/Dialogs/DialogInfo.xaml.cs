@@ -8,7 +8,7 @@ namespace JalviLor.Windows.Dialogs
     /// </summary>
     public partial class DialogInfo : Window
     {
-        public DialogInfo() : this("Info", "") { InitializeComponent(); }
+        public DialogInfo() : this("Info", "") { }
 
         public DialogInfo(string title, string message)
         {

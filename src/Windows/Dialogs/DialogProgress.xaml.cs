@@ -10,7 +10,6 @@ namespace JalviLor.Windows.Dialogs
     {
         public DialogProgress() : this("Working...")
         {
-            InitializeComponent();
         }
 
         public DialogProgress(string message)

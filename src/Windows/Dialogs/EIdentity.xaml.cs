@@ -53,7 +53,6 @@ public partial class EIdentity : Window
     {
         if (this.Cancel == true)
         {
-            this.Cancel = true;
             this.CancellationTokenSource.Cancel();
         }
     }
